@@ -1,0 +1,10 @@
+namespace Common
+{
+	public enum ProcessInfoTypeEnum
+	{
+		Other,
+		System,
+		Application,
+		Malware
+	}
+}
