@@ -124,7 +124,7 @@ namespace Win
         private void btnOptimizeRegistryDefragmenterOptimize_ClickButtonArea(object Sender, MouseEventArgs e)
         {
             // If the hives have not been analyzed yet, they are analyzed first. Optimizing then
-            // works on whatever Data.Context.Hives holds afterwards.
+            // works on whatever DataContext.Hives holds afterwards.
             if (_optimizeRegistryDefragmenterIsAnalyzed == false)
             {
                 OptimizeRegistryDefragmenterAnalyzeAction();
@@ -136,7 +136,7 @@ namespace Win
         private void OptimizeRegistryDefragmenterAnalyzeAction()
         {
             // Analysis runs at most once after success, because each run appends to
-            // Data.Context.Hives and would duplicate hives and rows.
+            // DataContext.Hives and would duplicate hives and rows.
             if (_optimizeRegistryDefragmenterIsAnalyzed == true)
             {
                 return;
@@ -182,22 +182,22 @@ namespace Win
 
                         if (!string.IsNullOrEmpty(hiveKey) && !string.IsNullOrEmpty(hivePath))
                         {
-                            Data.Context.Hives.Add(new Hive(hiveKey, hivePath));
+                            DataContext.Hives.Add(new Hive(hiveKey, hivePath));
                         }
                     }
                 }
 
-                if (Data.Context.Hives.Count > 0)
+                if (DataContext.Hives.Count > 0)
                 {
                     // The progress bar runs from 1 to the number of hives, so the status reads
                     // "Analyzed: 3/7" after the third of seven hives.
-                    pbOptimizeRegistryDefragmenter.Maximum = Data.Context.Hives.Count;
+                    pbOptimizeRegistryDefragmenter.Maximum = DataContext.Hives.Count;
 
                     int i = 0;
                     long oldHiveSizeTotal = 0;
                     long newHiveSizeTotal = 0;
 
-                    foreach (Hive hive in Data.Context.Hives)
+                    foreach (Hive hive in DataContext.Hives)
                     {
                         i++;
 
@@ -223,7 +223,7 @@ namespace Win
                         pbOptimizeRegistryDefragmenter.Invalidate();
 
                         lblOptimizeRegistryDefragmenterStatus.Text = String.Format("Analyzed: {0}/{1}",
-                            pbOptimizeRegistryDefragmenter.Value, Data.Context.Hives.Count);
+                            pbOptimizeRegistryDefragmenter.Value, DataContext.Hives.Count);
                     }
 
                     lblOptimizeRegistryDefragmenterTotalOldHiveSize.Text = new FileSizeFormatProvider().Format("fsu", oldHiveSizeTotal, null);
@@ -272,8 +272,8 @@ namespace Win
 
                 // The progress bar is reset to the hive count and the status to zero before the
                 // first hive is compacted.
-                this.pbOptimizeRegistryDefragmenter.Maximum = Data.Context.Hives.Count;
-                this.lblOptimizeRegistryDefragmenterStatus.Text = String.Format("Optimized: 0/{0}", Data.Context.Hives.Count);
+                this.pbOptimizeRegistryDefragmenter.Maximum = DataContext.Hives.Count;
+                this.lblOptimizeRegistryDefragmenterStatus.Text = String.Format("Optimized: 0/{0}", DataContext.Hives.Count);
 
                 // One restore point covers the whole compaction and is ended after the loop.
                 SysRestore.StartRestore(String.Format("Before {0} Optimization", Application.ProductName), SysRestore.RestoreType.Restore, out sequence);
@@ -281,7 +281,7 @@ namespace Win
                 this.OptimizeRegistryDefragmenterSetButtonsEnabled(false);
 
                 int i = 0;
-                foreach (Hive hive in Data.Context.Hives)
+                foreach (Hive hive in DataContext.Hives)
                 {
                     i++;
              
@@ -300,7 +300,7 @@ namespace Win
                     pbOptimizeRegistryDefragmenter.Invalidate();                   
 
                     lblOptimizeRegistryDefragmenterStatus.Text = String.Format("Optimized: {0}/{1}", 
-                        pbOptimizeRegistryDefragmenter.Value, Data.Context.Hives.Count);
+                        pbOptimizeRegistryDefragmenter.Value, DataContext.Hives.Count);
                 }
 
                 SysRestore.EndRestore(sequence);
@@ -375,11 +375,11 @@ namespace Win
                 try
                 {
                     lvOptimizeRegistryDefragmenter.PerformLayout();
-                    // The rows are rebuilt in full from Data.Context.Hives, so repeated refreshes
+                    // The rows are rebuilt in full from DataContext.Hives, so repeated refreshes
                     // do not duplicate them.
                     lvOptimizeRegistryDefragmenter.Items.Clear();
 
-                    foreach (Hive hive in Data.Context.Hives)
+                    foreach (Hive hive in DataContext.Hives)
                     {
                         ListViewItem item = new ListViewItem(new string[] {hive.HivePath, 
                             new FileSizeFormatProvider().Format("fsu", hive.OldHiveSize, null),
@@ -752,7 +752,7 @@ namespace Win
                 {
                     string name = fi.Name;
                     string path = fi.DirectoryName;
-                    string size = Utils.ConvertSizeToString(fi.Length);
+                    string size = RegistryHelper.ConvertSizeToString(fi.Length);
 
                     ListViewItem lvi = new ListViewItem(new string[] {name, path, size});
                     // Every found file starts checked, so cleaning right away acts on all of them.

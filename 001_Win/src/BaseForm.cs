@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace Win
+{
+    public class BaseForm : Form
+    {
+    }
+}
