@@ -11,6 +11,10 @@ namespace Aga.Controls.Tree
     public class Node
     {
         private readonly Collection<Node> _nodes = new Collection<Node>();
+        private CheckState _checkState;
+
+        /// <summary>The tree node that shows this node, once a TreeViewAdv shows it.</summary>
+        internal TreeNode TreeNode;
 
         public Node(string text)
         {
@@ -19,7 +23,17 @@ namespace Aga.Controls.Tree
 
         public string Text { get; set; }
 
-        public CheckState CheckState { get; set; }
+        /// <summary>A change shows at once in the tree that shows the node.</summary>
+        public CheckState CheckState
+        {
+            get { return _checkState; }
+            set
+            {
+                _checkState = value;
+                if (TreeNode != null && TreeNode.Checked != (value == CheckState.Checked))
+                    TreeNode.Checked = value == CheckState.Checked;
+            }
+        }
 
         public Collection<Node> Nodes
         {
@@ -122,6 +136,7 @@ namespace Aga.Controls.Tree
                 TreeNode treeNode = target.Add(node.Text);
                 treeNode.Tag = new TreeNodeAdv(node);
                 treeNode.Checked = node.CheckState == CheckState.Checked;
+                node.TreeNode = treeNode;
                 if (node == selected)
                     _tree.SelectedNode = treeNode;
                 Fill(treeNode.Nodes, node.Nodes, selected);
