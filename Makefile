@@ -13,7 +13,7 @@ stubs/winapi/lib%.so: stubs/winapi/winapi.c
 
 test: $(LIBS)
 	dotnet build tests/Tests.csproj
-	HOME=$$(mktemp -d) MONO_REGISTRY_PATH=$$(mktemp -d) xvfb-run -a mono $(XUNIT) tests/bin/Debug/net48/Tests.dll
+	HOME=$$(mktemp -d) TMPDIR=$$(mktemp -d) MONO_REGISTRY_PATH=$$(mktemp -d) xvfb-run -a mono $(XUNIT) tests/bin/Debug/net48/Tests.dll
 
 run: $(LIBS)
 	dotnet build 001_Win/src/Win.csproj
