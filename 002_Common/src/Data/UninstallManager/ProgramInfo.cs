@@ -88,6 +88,7 @@ namespace Data.UninstallManager
 				string command = _uninstallString.Trim();
 				string file = command;
 				string arguments = "";
+				int exe = command.IndexOf( ".exe", StringComparison.OrdinalIgnoreCase );
 
 				if( command.StartsWith( "\"" ) )
 				{
@@ -95,11 +96,10 @@ namespace Data.UninstallManager
 					file = command.Substring( 1, end - 1 );
 					arguments = command.Substring( end + 1 );
 				}
-				else if( command.IndexOf( ".exe", StringComparison.OrdinalIgnoreCase ) >= 0 )
+				else if( exe >= 0 )
 				{
-					int end = command.IndexOf( ".exe", StringComparison.OrdinalIgnoreCase ) + 4;
-					file = command.Substring( 0, end );
-					arguments = command.Substring( end );
+					file = command.Substring( 0, exe + 4 );
+					arguments = command.Substring( exe + 4 );
 				}
 
 				using( Process process = Process.Start( file, arguments.Trim() ) )
