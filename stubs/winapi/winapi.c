@@ -33,11 +33,11 @@ static char *narrow(const wchar *w)
 /* A key handle is the malloc'd path of the key's folder. */
 int RegOpenKeyExW(void *root, const wchar *subKey, uint32_t options, uint32_t sam, char **result)
 {
-    const char *base = getenv("MONO_REGISTRY_PATH");
+    const char *base = getenv("MONO_REGISTRY_PATH") ? getenv("MONO_REGISTRY_PATH") : "/etc/mono/registry";
     const char *hive = (uint32_t)(uintptr_t)root == 0x80000003u ? "Users" : "LocalMachine";
     char *sub = narrow(subKey);
-    char *path = malloc(strlen(base ? base : "/etc/mono/registry") + strlen(hive) + strlen(sub) + 3);
-    sprintf(path, "%s/%s/", base ? base : "/etc/mono/registry", hive);
+    char *path = malloc(strlen(base) + strlen(hive) + strlen(sub) + 3);
+    sprintf(path, "%s/%s/", base, hive);
     size_t start = strlen(path);
     for (size_t i = 0; sub[i]; i++)
         path[start + i] = sub[i] == '\\' ? '/' : (sub[i] >= 'A' && sub[i] <= 'Z' ? sub[i] + 32 : sub[i]);
