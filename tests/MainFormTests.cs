@@ -38,7 +38,7 @@ namespace Tests
         }
 
         // Handles the next modal dialogs but the scan's progress, one step each.
-        private static void Answer(params Action<Form>[] steps)
+        private static Timer Answer(params Action<Form>[] steps)
         {
             Queue<Action<Form>> queue = new Queue<Action<Form>>(steps);
             Timer timer = new Timer();
@@ -51,11 +51,12 @@ namespace Tests
                     timer.Stop();
             };
             timer.Start();
+            return timer;
         }
 
-        private static void Answer(params DialogResult[] results)
+        private static Timer Answer(params DialogResult[] results)
         {
-            Answer(results.Select(result => (Action<Form>)(dialog => dialog.DialogResult = result)).ToArray());
+            return Answer(results.Select(result => (Action<Form>)(dialog => dialog.DialogResult = result)).ToArray());
         }
 
         private static MainForm ShowMainForm(string tabButton)
@@ -210,6 +211,12 @@ namespace Tests
 
             MainForm form = ShowMainForm("pbbOptimize");
             MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+            // Optimize before Analyze, with the warning cancelled, neither compacts nor restarts.
+            Timer answering = Answer(DialogResult.Cancel, DialogResult.Yes, DialogResult.OK, DialogResult.OK);
+            Raise(Get<Button>(form, "btnOptimizeRegistryDefragmenterOptimize"), "OnMouseClick", click);
+            answering.Stop();
+            Assert.False(form.IsDisposed);
+
             Answer(DialogResult.OK);
             Raise(Get<Button>(form, "btnOptimizeRegistryDefragmenterAnalyze"), "OnMouseClick", click);
             ListViewItem row = Assert.Single(Get<ListView>(form, "lvOptimizeRegistryDefragmenter").Items.Cast<ListViewItem>());

@@ -124,10 +124,16 @@ namespace Win
         private void btnOptimizeRegistryDefragmenterOptimize_ClickButtonArea(object Sender, MouseEventArgs e)
         {
             // If the hives have not been analyzed yet, they are analyzed first. Optimizing then
-            // works on whatever DataContext.Hives holds afterwards.
+            // works on whatever DataContext.Hives holds afterwards; if the analysis was cancelled,
+            // nothing is optimized.
             if (_optimizeRegistryDefragmenterIsAnalyzed == false)
             {
                 OptimizeRegistryDefragmenterAnalyzeAction();
+
+                if (_optimizeRegistryDefragmenterIsAnalyzed == false)
+                {
+                    return;
+                }
             }
 
             OptimizeRegistryDefragmenterOptimizeAction();
