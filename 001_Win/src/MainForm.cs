@@ -791,7 +791,7 @@ namespace Win
         {
             try
             {
-                _disableCheckedChangedHandler = false;
+                _disableCheckedChangedHandler = true;
 
                 if (lvDiskDiskCleaner.Items.Count > 0)
                 {
@@ -890,7 +890,7 @@ namespace Win
             }
             finally
             {
-                _disableCheckedChangedHandler = true;
+                _disableCheckedChangedHandler = false;
             }
         }
 
