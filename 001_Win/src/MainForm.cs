@@ -808,6 +808,7 @@ namespace Win
 
                     long sequence = 0;
                     SysRestore.StartRestore("Before Disk Cleaner Cleaning", out sequence);
+                    bool failed = false;
 
                     foreach (ListViewItem lvi in lvDiskDiskCleaner.Items)
                     {
@@ -852,6 +853,10 @@ namespace Win
                             catch (Exception ex)
                             {
                                 CLogger.WriteLog(ELogLevel.Error, String.Format("Error while disk cleaning.\r\n{0}", ex));
+
+                                // The file is still on disk, so its row is unchecked and stays.
+                                lvi.Checked = false;
+                                failed = true;
                             }
                         }
                     }
@@ -863,7 +868,7 @@ namespace Win
                         SysRestore.EndRestore(sequence);
                     }
 
-                    MessageBox.Show(this, "Successfully cleaned files from disk", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show(this, failed ? "Some files could not be removed" : "Successfully cleaned files from disk", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 
                     int itemCount = lvDiskDiskCleaner.Items.Count;
 
