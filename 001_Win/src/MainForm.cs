@@ -673,6 +673,7 @@ namespace Win
             OptionsForm oForm = new OptionsForm();
 
             oForm.ShowDialog(this);
+            oForm.Dispose();
         }
 
         private void lvDiskDiskCleaner_SelectedIndexChanged(object sender, EventArgs e)
