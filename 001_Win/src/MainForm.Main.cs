@@ -23,7 +23,7 @@ namespace Win
             this.tabMain.pbbHome.Click += delegate { ShowPage(this.pnlHome); };
             this.tabMain.pbbDisk.Click += delegate { ShowPage(this.scDisk); };
             this.tabMain.pbbOptimize.Click += delegate { ShowPage(this.scOptimize); };
-            this.tabMain.pbbSettings.Click += delegate { using (OptionsForm oForm = new OptionsForm()) oForm.ShowDialog(this); };
+            this.tabMain.pbbSettings.Click += btnDiskDiskCleanerOptions_Click;
         }
 
         private void ShowPage(Control page)
