@@ -16,5 +16,5 @@ test: $(LIBS)
 	HOME=$$(mktemp -d) TMPDIR=$$(mktemp -d) MONO_REGISTRY_PATH=$$(mktemp -d) xvfb-run -a mono $(XUNIT) tests/bin/Debug/net48/Tests.dll
 
 run: $(LIBS)
-	dotnet build 001_Win/src/Win.csproj
-	$$([ -n "$$DISPLAY" ] || echo xvfb-run -a) mono 001_Win/src/bin/Debug/net48/Win.exe
+	dotnet build Win/src/Win.csproj
+	$$([ -n "$$DISPLAY" ] || echo xvfb-run -a) mono Win/src/bin/Debug/net48/Win.exe
