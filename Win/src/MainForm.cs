@@ -102,10 +102,8 @@ namespace Win
                 {
                     // Only the primary selected node is opened, at its key path and value name.
                     BadRegistryKey rk = tvaOptimizeRegistryManager.SelectedNode.Tag as BadRegistryKey;
-                    string rootHiveParentKey = rk.RegKeyPath;
-                    string rootHiveChildKey = rk.ValueName;
 
-                    RegEditGo.GoTo(rootHiveParentKey, rootHiveChildKey);
+                    RegEditGo.GoTo(rk.RegKeyPath, rk.ValueName);
                 }
             }
         }
@@ -460,9 +458,9 @@ namespace Win
                 lvi.SubItems.Add(String.IsNullOrEmpty(pi.DisplayName) ? "" : pi.Publisher);
 
                 if (pi.InstallSize > 0)
-                    lvi.SubItems.Add(RegistryHelper.ConvertSizeToString((long)((uint)pi.InstallSize)));
+                    lvi.SubItems.Add(RegistryHelper.ConvertSizeToString(pi.InstallSize));
                 else if (pi.EstimatedSize > 0)
-                    lvi.SubItems.Add(RegistryHelper.ConvertSizeToString((long)(pi.EstimatedSize * 1024)));
+                    lvi.SubItems.Add(RegistryHelper.ConvertSizeToString(pi.EstimatedSize * 1024));
                 else
                     lvi.SubItems.Add("");
 
