@@ -484,7 +484,7 @@ namespace Win
                 // ProgramInfo, and the selection, uninstall and remove handlers rely on that.
                 if (!String.IsNullOrEmpty(pi.DisplayName) && // should have name
                     String.IsNullOrEmpty(pi.ParentKeyName) && // should not have parent
-                    pi.SystemComponent == false) // shout not be system component
+                    pi.SystemComponent == false) // should not be system component
                 {
                     lvi.Tag = pi;
                     // check against filter
